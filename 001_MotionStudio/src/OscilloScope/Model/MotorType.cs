@@ -1,0 +1,11 @@
+namespace MotionStudio.OscilloScope.Model
+{
+    /// <summary>
+    /// Rotary or linear motor.
+    /// </summary>
+    public enum MotorType
+    {
+        Rot, 
+        Lin
+    }
+}

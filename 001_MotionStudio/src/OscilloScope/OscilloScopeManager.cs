@@ -1,0 +1,136 @@
+using MotionStudio.OscilloScope.Common;
+using MotionStudio.OscilloScope.DataBase;
+using MotionStudio.Resource;
+using System;
+using System.IO;
+using System.Windows;
+using System.Windows.Documents;
+using System.Windows.Interop;
+
+namespace MotionStudio.OscilloScope
+{
+    public static class OscilloScopeManager
+    {
+        /// <summary>
+        /// 打开联机示波器
+        /// </summary>
+        /// <param name="parent"></param>
+        /// <param name="x"></param>
+        /// <param name="y"></param>
+        /// <param name="width"></param>
+        /// <param name="height"></param>
+        /// <param name="func"></param>
+        /// <returns></returns>
+        public static IntPtr OpenOnlineFrame(IntPtr parent, int x, int y, int width, int height, IOscilloScopeFunction func)
+        {
+            var source = new HwndSource(new HwndSourceParameters("Oscillo Scope")
+            {
+                PositionX = x,
+                PositionY = y,
+                Width = width,
+                Height = height,
+                ParentWindow = parent,
+                WindowStyle = 0x10000000 | 0x40000000
+            })
+            {
+                SizeToContent = SizeToContent.WidthAndHeight
+            };
+
+            var oscilloScopeHost = new OscilloScopeHost(func)
+            {
+                ParentWindow = parent
+            };
+
+            var decorator = new AdornerDecorator
+            {
+                Child = oscilloScopeHost
+            };
+
+            source.RootVisual = decorator;
+            source.AddHook(WndProc);
+
+            return source.Handle;
+        }
+
+        static IntPtr WndProc(IntPtr hwnd, int msg, IntPtr wParam, IntPtr lParam, ref bool handled)
+        {
+            return IntPtr.Zero;
+        }
+
+        /// <summary>
+        /// 打开离线示波器
+        /// </summary>
+        /// <param name="parent"></param>
+        /// <param name="path"></param>
+        /// <param name="connect"></param>
+        /// <param name="proc"></param>
+        /// <returns></returns>
+        public static IntPtr OpenOfflineFrame(IntPtr parent, string path, string connect, string languagePostfix, IntPtr proc)
+        {
+            try
+            {
+                var window = new Window();
+                var helper = new WindowInteropHelper(window);
+
+                helper.Owner = parent;
+
+                var oscilloScopeHost1 = new OscilloScopeHost(new MockFunction());
+
+                window.Title = Path.GetFileName(path);
+                window.Content = oscilloScopeHost1;
+                window.Show();
+
+                oscilloScopeHost1.ParentWindow = helper.Handle;
+                oscilloScopeHost1.InitializeLanguage();
+
+                // The connection string and language postfix must be set before the database
+                // adapter loads the file.
+                oscilloScopeHost1.ConnectString = connect;
+                oscilloScopeHost1.MutilLangDbPostfix = languagePostfix;
+
+                // The adapter is chosen by the file extension without its dot, for example
+                // "lscsf".
+                var adapter = DbAdapterFactory.Create(Path.GetExtension(path).TrimStart('.'));
+                adapter.Path = path;
+                adapter.ConnectString = connect;
+                adapter.LanguagePostfix = languagePostfix;
+
+                var localDb = adapter.Load();
+                oscilloScopeHost1.DbModel = localDb;
+
+                return helper.Handle;
+            }
+            catch (Exception)
+            {
+                Win32MessageBox.Show(parent, StringResource.OpenFileFail, StringResource.Tips, MessageBoxButton.OK, MessageBoxImage.Warning, StringResource.LangId);
+            }
+
+            return IntPtr.Zero;
+        }
+
+        public static void ExtractScopeFile(string path, ref string scopePath, ref string paramPath)
+        {
+            using (var archive = new OpzArchive(path, false))
+            {
+                var temp1 = System.IO.Path.GetTempFileName();
+                // The extension is changed only on the path string. The empty file created by
+                // GetTempFileName keeps its original name.
+                temp1 = System.IO.Path.ChangeExtension(temp1, "lscsf");
+
+                var temp2 = System.IO.Path.GetTempFileName();
+                temp2 = System.IO.Path.ChangeExtension(temp2, "lsr");
+
+                // The "osc" entry becomes the scope file and the "par" entry becomes the parameter
+                // file. Both are written to temp paths that the caller receives.
+                archive.Extract(temp1, "osc");
+                archive.Extract(temp2, "par");
+
+
+                scopePath = temp1;
+                paramPath = temp2;
+            }
+        }
+
+
+    }
+}
