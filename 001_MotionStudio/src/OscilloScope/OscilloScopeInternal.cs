@@ -224,7 +224,7 @@ namespace MotionStudio.OscilloScope
                 func.SetTriggerPosition(trigger.Position);
             }
 
-            if (sample.SelectedSampleMode == SampleMode.Single)
+            if (sample.SelectedSampleMode == SampleMode.SingleFrameWithHighPrecision)
             {
                 sampleTask = Task.Factory.StartNew(() =>
                 {

@@ -1,3 +1,4 @@
+using MotionStudio.Blackbox;
 using System;
 using System.Runtime.InteropServices;
 
@@ -336,6 +337,27 @@ namespace MotionStudio.OscilloScope
         public static string Mean { get; set; } = "平均值";
 
         public static string EffectiveValue { get; set; } = "有效值";
+
+        public static string SampleConfiguration { get; set; } = "采样配置";
+
+        public static string Settings { get; set; } = "设置";
+
+        public static string Comment { get; set; } = "说明";
+
+        public static string Custom { get; set; } = "自定义";
+
+        public static string Dec { get; set; } = "十进制";
+
+        public static string Hex { get; set; } = "十六进制";
+
+        public static string OpenFileFail { get; set; } = "打开文件失败";
+
+        public static string Tips { get; set; } = "提示";
+
+        /// <summary>
+        /// Language id passed to message boxes; 0 lets the system choose.
+        /// </summary>
+        public static ushort LangId { get; set; } = 0;
 
         /// <summary>
         /// These three are public fields, not properties, so WPF bindings by path cannot read them

@@ -46,9 +46,9 @@ namespace MotionStudio.Blackbox.ViewModel
 
         private double m_dependentFrequence;
 
-        private ObservableCollection<AnalogStatisticsViewModel> m_analogData;
+        private ObservableCollection<OscilloScope.Model.AnalogStatisticsViewModel> m_analogData;
 
-        private ObservableCollection<DigitalStatisticsViewModel> m_digitalData;
+        private ObservableCollection<OscilloScope.Model.DigitalStatisticsViewModel> m_digitalData;
 
         #endregion
 
@@ -86,8 +86,8 @@ namespace MotionStudio.Blackbox.ViewModel
             this.IsVeritalEnable = false;
             this.IsHorizontalEnable = false;
 
-            this.AnalogData = new ObservableCollection<AnalogStatisticsViewModel>();
-            this.DigitalData = new ObservableCollection<DigitalStatisticsViewModel>();
+            this.AnalogData = new ObservableCollection<OscilloScope.Model.AnalogStatisticsViewModel>();
+            this.DigitalData = new ObservableCollection<OscilloScope.Model.DigitalStatisticsViewModel>();
         }
         #endregion
 
@@ -372,7 +372,7 @@ namespace MotionStudio.Blackbox.ViewModel
             }
         }
 
-        public ObservableCollection<AnalogStatisticsViewModel> AnalogData
+        public ObservableCollection<OscilloScope.Model.AnalogStatisticsViewModel> AnalogData
         {
             get => this.m_analogData;
             set
@@ -390,7 +390,7 @@ namespace MotionStudio.Blackbox.ViewModel
             }
         }
 
-        public ObservableCollection<DigitalStatisticsViewModel> DigitalData
+        public ObservableCollection<OscilloScope.Model.DigitalStatisticsViewModel> DigitalData
         {
             get => this.m_digitalData;
             set

@@ -319,10 +319,10 @@ namespace MotionStudio.OscilloScope.Model
             this._version.DriverName = info.DriverName;
             this._version.Time = info.Time;
             this._version.MainVersionString = info.MainVersion;
-            this._version.SoftwareVersionString = Shared.VersionConverter.GetSoftwareVersionString(info.FirmwareVersion);
-            this._version.HardwareVersionString = Shared.VersionConverter.GetHardwareVersionString(info.HardwareVersion);
-            this._version.ProtocolVersionString = Shared.VersionConverter.GetProtocolVersionString(info.CoprocessorVersion);
-            this._version.CpldVersionString = Shared.VersionConverter.GetCpldVersionString(info.CpldFpgaVersion);
+            this._version.SoftwareVersionString = VersionConverter.GetSoftwareVersionString(info.FirmwareVersion);
+            this._version.HardwareVersionString = VersionConverter.GetHardwareVersionString(info.HardwareVersion);
+            this._version.ProtocolVersionString = VersionConverter.GetProtocolVersionString(info.CoprocessorVersion);
+            this._version.CpldVersionString = VersionConverter.GetCpldVersionString(info.CpldFpgaVersion);
 
             // The mutex name combines the serial port with the fixed identifier, so it is scoped
             // per port.
@@ -1751,7 +1751,9 @@ namespace MotionStudio.OscilloScope.Model
 
         public void DeleteHistoryItem()
         {
-            for (int i = 0; i < this.SampleHistory.Count; i++)
+            // Walks from the back: the chart keeps captures by position, so removing one shifts
+            // only the later ones, which have already been visited.
+            for (int i = this.SampleHistory.Count - 1; i >= 0; i--)
             {
                 var vm = this.SampleHistory[i];
                 // Only visible history instances are deleted. Hidden ones are kept and then
@@ -1772,9 +1774,6 @@ namespace MotionStudio.OscilloScope.Model
 
                 // remove history instance from cache
                 this.SampleHistory.Remove(vm);
-                // This steps back because Remove shifts the later items down, so the next item is
-                // not skipped.
-                i--;
             }
 
             // update index

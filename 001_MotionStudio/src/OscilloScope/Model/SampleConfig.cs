@@ -235,6 +235,14 @@ namespace MotionStudio.OscilloScope.Model
             return Equals(obj as SampleConfig);
         }
 
+        /// <summary>
+        /// Equal when both have the same Id and Name, the two values GetHashCode uses.
+        /// </summary>
+        public bool Equals(SampleConfig other)
+        {
+            return !ReferenceEquals(other, null) && Id == other.Id && Name == other.Name;
+        }
+
         public override int GetHashCode()
         {
             // The hash depends on Id and Name. Changing either while the instance is a dictionary

@@ -1,7 +1,7 @@
 using MotionStudio.OscilloScope;
 using PropertyChanged;
 
-namespace MotionStudio.Blackbox.ViewModel
+namespace MotionStudio.Utility
 {
     /// <summary>
     /// 表示一个包含数值和名称的视图模型
