@@ -472,7 +472,7 @@ namespace MotionStudio.Controls.Chart
                 if (newest != null && newest.Points(entry.Item4).TryGetValue(entry.Item2, out points) && points.Count > 0)
                 {
                     int raw = points[points.Count - 1];
-                    text += ": " + (entry.Item4 ? this.Format(raw / Math.Pow(10, channel.Scale), channel, channel.LegendHex) : (channel.LegendHex ? raw.ToString("X") : raw.ToString()));
+                    text += ": " + this.Format(raw / Math.Pow(10, channel.Scale), channel, channel.LegendHex);
                 }
 
                 x += this.DrawText(dc, text, channel.Brush, new Point(x, 3), 0, 0) + 12;
