@@ -14,8 +14,7 @@ namespace MotionStudio.OscilloScope.Model
 {    
     /// <summary>
     /// Each channel belongs to one MainViewModel, which owns the chart and the sampling service.
-    /// PropertyChanged.Fody weaves the change notifications into the property setters, and the
-    /// [DoNotNotify] fields stay silent.
+    /// PropertyChanged.Fody weaves the change notifications into the property setters.
     /// </summary>
     public class AnalogChannelViewModel : INotifyPropertyChanged
     {
@@ -60,7 +59,6 @@ namespace MotionStudio.OscilloScope.Model
                 axises = value;
             }
         }
-        [DoNotNotify]
         private ObservableCollection<AxisViewModel> axises;
 
 
@@ -75,7 +73,6 @@ namespace MotionStudio.OscilloScope.Model
 
             }
         }
-        [DoNotNotify]
         private ObservableCollection<AnalogChannelFunction> channelFunctions;
 
 
@@ -89,7 +86,6 @@ namespace MotionStudio.OscilloScope.Model
                 OnIsSelectedChanged();
             }
         }
-        [DoNotNotify]
         private bool isSelected = true;
 
 
@@ -109,7 +105,6 @@ namespace MotionStudio.OscilloScope.Model
             }
         }
 
-        [DoNotNotify]
         private bool isDouble;
 
 
@@ -127,7 +122,6 @@ namespace MotionStudio.OscilloScope.Model
 
             }
         }
-        [DoNotNotify]
         private int index;
 
 
@@ -143,7 +137,6 @@ namespace MotionStudio.OscilloScope.Model
 
             }
         }
-        [DoNotNotify]
         private int selectedAxisIndex;
 
 
@@ -157,7 +150,6 @@ namespace MotionStudio.OscilloScope.Model
                 canEdit = value;
             }
         }
-        [DoNotNotify]
         private bool canEdit = true;
 
 
@@ -193,7 +185,6 @@ namespace MotionStudio.OscilloScope.Model
 
             }
         }
-        [DoNotNotify]
         private AnalogChannelFunction selectedChannelFunction;
 
         public ObservableCollection<double> AvaliableRanges
@@ -205,7 +196,6 @@ namespace MotionStudio.OscilloScope.Model
                 avaliableRanges = value;
             }
         }
-        [DoNotNotify]
         private ObservableCollection<double> avaliableRanges;
 
 
@@ -219,7 +209,6 @@ namespace MotionStudio.OscilloScope.Model
                 OnRangeChanged();
             }
         }
-        [DoNotNotify]
         private double range = 50;
         
 
@@ -233,7 +222,6 @@ namespace MotionStudio.OscilloScope.Model
                 OnOffsetChanged();
             }
         }
-        [DoNotNotify]
         private double offset;
 
 
@@ -247,7 +235,6 @@ namespace MotionStudio.OscilloScope.Model
                 OnColorChanged();
             }
         }
-        [DoNotNotify]
         private string color;
 
         public bool EnableShowTick
@@ -260,7 +247,6 @@ namespace MotionStudio.OscilloScope.Model
                 OnShowTickChanged();
             }
         }
-        [DoNotNotify]
         private bool enableShowTick;
 
         public bool IsPredefineFunctionsVisiable
@@ -272,7 +258,6 @@ namespace MotionStudio.OscilloScope.Model
                 isPredefineFunctionsVisiable = value;
             }
         }
-        [DoNotNotify]
         private bool isPredefineFunctionsVisiable = false;
 
         public bool IsCustomChannel
@@ -285,7 +270,6 @@ namespace MotionStudio.OscilloScope.Model
                 OnIsCustomChannelChanged();
             }
         }
-        [DoNotNotify]
         private bool isCustomChannel;
 
 
@@ -300,7 +284,6 @@ namespace MotionStudio.OscilloScope.Model
                 OnIsCustomChannelEnableChanged();
             }
         }
-        [DoNotNotify]
         private bool isCustomChannelEnable;
 
         public string ShowScaleText
@@ -312,7 +295,6 @@ namespace MotionStudio.OscilloScope.Model
                 showScaleText = value;
             }
         }
-        [DoNotNotify]
         private string showScaleText;
 
         public string ScaleText
@@ -325,7 +307,6 @@ namespace MotionStudio.OscilloScope.Model
                 scaleText = value;
             }
         }
-        [DoNotNotify]
         private string scaleText;
 
 
@@ -338,7 +319,6 @@ namespace MotionStudio.OscilloScope.Model
                 offsetText = value;
             }
         }
-        [DoNotNotify]
         private string offsetText;
 
         public string AxisText
@@ -364,7 +344,6 @@ namespace MotionStudio.OscilloScope.Model
                 customText = value;
             }
         }
-        [DoNotNotify]
         private string customText;
 
         public List<string> DecimalTypes
@@ -376,7 +355,6 @@ namespace MotionStudio.OscilloScope.Model
                 decimalTypes = value;
             }
         }
-        [DoNotNotify]
         private List<string> decimalTypes;
 
 
@@ -391,7 +369,6 @@ namespace MotionStudio.OscilloScope.Model
 
             }
         }
-        [DoNotNotify]
         private int deciamlTypeIndex;
 
         public bool IsShowHex

@@ -8,8 +8,8 @@ namespace MotionStudio.OscilloScope.Model
 {
     /// <summary>
     /// One digital channel of the scope. Like AnalogChannelViewModel, each belongs to one
-    /// MainViewModel, which owns the chart and the sampling service, and its [DoNotNotify]
-    /// fields stay silent.
+    /// MainViewModel, which owns the chart and the sampling service, and PropertyChanged.Fody
+    /// weaves the change notifications into its setters.
     /// </summary>
     public class DigitalChannelViewModel : INotifyPropertyChanged
     {
@@ -43,7 +43,6 @@ namespace MotionStudio.OscilloScope.Model
                 index = value;
             }
         }
-        [DoNotNotify]
         private int index;
 
         public ObservableCollection<AxisViewModel> Axises
@@ -55,7 +54,6 @@ namespace MotionStudio.OscilloScope.Model
                 axises = value;
             }
         }
-        [DoNotNotify]
         private ObservableCollection<AxisViewModel> axises;
 
         public int SelectedAxisIndex
@@ -68,7 +66,6 @@ namespace MotionStudio.OscilloScope.Model
                 OnSelectedAxisChanged();
             }
         }
-        [DoNotNotify]
         private int selectedAxisIndex;
 
         /// <summary>
@@ -95,7 +92,6 @@ namespace MotionStudio.OscilloScope.Model
                 channelFunctions = value;
             }
         }
-        [DoNotNotify]
         private ObservableCollection<DigitalChannelFunction> channelFunctions;
 
         public DigitalChannelFunction SelectedChannelFunction
@@ -108,7 +104,6 @@ namespace MotionStudio.OscilloScope.Model
                 OnSelectedChannelFunctionChanged();
             }
         }
-        [DoNotNotify]
         private DigitalChannelFunction selectedChannelFunction;
 
         public string Color
@@ -121,7 +116,6 @@ namespace MotionStudio.OscilloScope.Model
                 OnColorChanged();
             }
         }
-        [DoNotNotify]
         private string color;
 
         public double Range
@@ -133,7 +127,6 @@ namespace MotionStudio.OscilloScope.Model
                 range = value;
             }
         }
-        [DoNotNotify]
         private double range;
 
         public double Offset
@@ -145,7 +138,6 @@ namespace MotionStudio.OscilloScope.Model
                 offset = value;
             }
         }
-        [DoNotNotify]
         private double offset;
 
         public bool IsSelected
@@ -158,7 +150,6 @@ namespace MotionStudio.OscilloScope.Model
                 OnIsSelectedChanged();
             }
         }
-        [DoNotNotify]
         private bool isSelected = true;
 
         public bool CanEdit
@@ -170,7 +161,6 @@ namespace MotionStudio.OscilloScope.Model
                 canEdit = value;
             }
         }
-        [DoNotNotify]
         private bool canEdit = true;
 
         private void OnIsSelectedChanged()
