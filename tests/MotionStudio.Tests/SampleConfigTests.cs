@@ -9,7 +9,7 @@ namespace MotionStudio.Tests
     public class SampleConfigTests
     {
         [Fact]
-        public void ManagerKeepsEachDriveSeriesApart()
+        public void ManagerKeepsEachDriveSeriesApartAndLeavesOutTheQuickConfig()
         {
             var folder = Directory.CreateTempSubdirectory().FullName;
             try
@@ -19,7 +19,7 @@ namespace MotionStudio.Tests
 
                 manager.Save(new[] { new SampleConfig { Name = "A" } }, 1, 0);
                 manager.Save(new[] { new SampleConfig { Name = "B" }, new SampleConfig { Name = "C" } }, 2, 0);
-                manager.Save(new[] { new SampleConfig { Name = "D", TriggerThreshold = 30 } }, 2, 0);
+                manager.Save(new[] { SampleConfig.QuickConfig, new SampleConfig { Name = "D", TriggerThreshold = 30 } }, 2, 0);
 
                 var first = Assert.Single(manager.GetSampleConfig(1, 0));
                 Assert.Equal("A", first.Name);

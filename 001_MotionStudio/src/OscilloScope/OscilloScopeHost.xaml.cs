@@ -125,9 +125,21 @@ namespace MotionStudio.OscilloScope
                 vm.AddSampleConfig(value.SampleConfig);
                 vm.SelectedSampleConfigIndex = vm.SampleConfigList.Count - 1;
 
+                // The file's drive is never ready, so the channels have not passed their
+                // functions' decimal places and hex style to the chart.
+                foreach (var channel in vm.AnalogChannels.Where(c => c.SelectedChannelFunction != null))
+                {
+                    this.chart.SetAnalogScale(channel.Index, channel.SelectedChannelFunction.Scale);
+                    channel.DeciamlTypeIndex = channel.SelectedChannelFunction.IsHex ? 1 : 0;
+                }
+
                 var history = new SampleHistoryViewModel(vm, true, vm.SampleHistory.Count, value.DriverInfo.Time, string.Empty);
                 vm.SampleHistory.Add(history);
                 this.ShowPoints(history.Index, value.AnalogDatas, value.DigitalDatas);
+                if (!vm.DisableAutoAdapt)
+                {
+                    this.Adapt();
+                }
 
                 vm.IsReadOnly = true;
                 vm.VersionVisiable = true;

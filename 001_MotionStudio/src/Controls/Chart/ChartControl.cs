@@ -219,13 +219,17 @@ namespace MotionStudio.Controls.Chart
 
         #region Cursors
 
-        public double GetT1() => this.t1 ?? this.GetTMin() + (this.GetTMax() - this.GetTMin()) / 3;
+        /// <summary>
+        /// A cursor not yet set takes a third of the current range on its first read and keeps
+        /// it, so that the chart and the cursor window agree; likewise two thirds for T2 and V2.
+        /// </summary>
+        public double GetT1() => (this.t1 = this.t1 ?? this.GetTMin() + (this.GetTMax() - this.GetTMin()) / 3).Value;
 
-        public double GetT2() => this.t2 ?? this.GetTMin() + (this.GetTMax() - this.GetTMin()) * 2 / 3;
+        public double GetT2() => (this.t2 = this.t2 ?? this.GetTMin() + (this.GetTMax() - this.GetTMin()) * 2 / 3).Value;
 
-        public double GetV1() => this.v1 ?? this.GetVMin() + (this.GetVMax() - this.GetVMin()) / 3;
+        public double GetV1() => (this.v1 = this.v1 ?? this.GetVMin() + (this.GetVMax() - this.GetVMin()) / 3).Value;
 
-        public double GetV2() => this.v2 ?? this.GetVMin() + (this.GetVMax() - this.GetVMin()) * 2 / 3;
+        public double GetV2() => (this.v2 = this.v2 ?? this.GetVMin() + (this.GetVMax() - this.GetVMin()) * 2 / 3).Value;
 
         /// <summary>
         /// Time cursors are in ms from a capture's first point.

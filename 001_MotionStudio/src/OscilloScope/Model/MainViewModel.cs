@@ -2216,8 +2216,7 @@ namespace MotionStudio.OscilloScope.Model
         {
             // write ui condition to cache.
             SampleConfig sc = this.SampleConfigList[this.SelectedSampleConfigIndex];
-            // The selected index must be valid. Index 0 is also written to disk, together with the
-            // loaded configs.
+            // The selected index must be valid. The quick config at index 0 stays out of the file.
             this.SaveSampleConfigViewModel(sc);
 
             // save

@@ -29,13 +29,13 @@ namespace MotionStudio.OscilloScope.Model
 
         /// <summary>
         /// Replaces the stored configurations of this drive series and bus type with the given
-        /// ones; those of other drives stay.
+        /// ones, leaving out SampleConfig.QuickConfig; those of other drives stay.
         /// </summary>
         public void Save(IEnumerable<SampleConfig> configs, int driverSeries, int busType)
         {
             var file = new OscilloscopeConfig();
             file.SampleConfigs.AddRange(this.Load().SampleConfigs.Where(c => c.DriverSeries != driverSeries || c.BusType != busType));
-            foreach (var config in configs)
+            foreach (var config in configs.Where(c => !object.ReferenceEquals(c, SampleConfig.QuickConfig)))
             {
                 config.DriverSeries = driverSeries;
                 config.BusType = busType;
