@@ -426,6 +426,7 @@ namespace MotionStudio.Controls.Chart
                     continue;
                 }
 
+                double divisor = Math.Pow(10, channel.Scale);
                 var geometry = new StreamGeometry();
                 using (var context = geometry.Open())
                 {
@@ -436,7 +437,7 @@ namespace MotionStudio.Controls.Chart
                         // centre line, digital ones (bit + offset) / range above the bottom edge.
                         double x = plot.Left + ((k - firstPoint) / this.pointRange * columnWidth);
                         double y = isAnalog
-                            ? plot.Top + (plot.Height / 2) - (((trace.Value[k] / Math.Pow(10, channel.Scale)) + channel.Offset) / channel.Range * rowHeight)
+                            ? plot.Top + (plot.Height / 2) - (((trace.Value[k] / divisor) + channel.Offset) / channel.Range * rowHeight)
                             : plot.Bottom - ((trace.Value[k] + channel.Offset) / channel.Range * rowHeight);
                         if (k == first)
                         {
