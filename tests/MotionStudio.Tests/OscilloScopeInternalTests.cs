@@ -1,7 +1,10 @@
 using MotionStudio.OscilloScope;
 using MotionStudio.OscilloScope.Common;
 using MotionStudio.OscilloScope.Model;
+using System;
 using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.Threading;
 using Xunit;
 
 namespace MotionStudio.Tests
@@ -29,6 +32,77 @@ namespace MotionStudio.Tests
             scope.SetChannle(2, 0x41, true, 0);
 
             Assert.Equal(new[] { "analog 1 65 True 0" }, drive.Calls);
+        }
+
+        [Fact]
+        public void RunWaitsWhileAnotherHolderHasTheDriveMutex()
+        {
+            var drive = new RecordingFunction();
+            var host = new RecordingHost();
+            var scope = NewScope(drive);
+
+            using (var other = new Mutex(true, scope.MutexName))
+            {
+                Sample(scope, host);
+                scope.Wait(200);
+                Assert.DoesNotContain("operation 1", drive.Calls);
+                other.ReleaseMutex();
+            }
+
+            scope.Wait(5000);
+            Assert.Contains("operation 1", drive.Calls);
+            Assert.Empty(host.Warnings);
+        }
+
+        [Fact]
+        public void SecondSampleSendsNothingWhileTheFirstRuns()
+        {
+            var drive = new RecordingFunction();
+            var scope = NewScope(drive);
+
+            using (var other = new Mutex(true, scope.MutexName))
+            {
+                Sample(scope, new RecordingHost());
+                Sample(scope, new RecordingHost());
+                other.ReleaseMutex();
+            }
+
+            scope.Wait(5000);
+            Assert.Single(drive.Calls, "trigger");
+        }
+
+        private static OscilloScopeInternal NewScope(RecordingFunction drive)
+        {
+            return new OscilloScopeInternal(new DriverInfo { SingleSamplingRate = 62.5 }, drive) { MutexName = "MotionStudio.Tests." + Guid.NewGuid().ToString("N") };
+        }
+
+        /// <summary>
+        /// A single-frame run with no channel, on axis 1's trigger.
+        /// </summary>
+        private static void Sample(OscilloScopeInternal scope, IOscilloScopeHost host)
+        {
+            var parent = new MainViewModel { Info = new DriverInfo { AxisCount = 1 }, AnalogChannels = new ObservableCollection<AnalogChannelViewModel>(), DigitalChannels = new ObservableCollection<DigitalChannelViewModel>() };
+            var trigger = new TriggerViewModel(parent, 1, new[] { new TriggerSource(1, "Source") }, new[] { new TriggerMode(0, "None") }, false, false);
+            scope.Sample(host, parent.AnalogChannels, parent.DigitalChannels, trigger, new SampleViewModel(), new Progress<double>(), CancellationToken.None);
+        }
+
+        private class RecordingHost : IOscilloScopeHost
+        {
+            public List<string> Warnings { get; } = new List<string>();
+
+            public IntPtr ParentWindow { get; set; }
+
+            public DriverInfo DriverInfo { get; set; }
+
+            public void AddPoint(int index, int value, bool isAnalog) { }
+
+            public void AddPoints(Dictionary<int, List<int>> analogDatas, Dictionary<int, List<int>> digitalDatas) { }
+
+            public void ShowWarning(string message) => this.Warnings.Add(message);
+
+            public void StartSample() { }
+
+            public void StopSample() { }
         }
 
         /// <summary>

@@ -175,8 +175,8 @@ namespace MotionStudio.OscilloScope
                 return;
             }
 
-            // A new run is not started while an earlier sampling task is still running.
-            if (sampleTask != null && sampleTask.Status == TaskStatus.Running)
+            // A new run is not started while an earlier sampling task has not completed.
+            if (sampleTask != null && !sampleTask.IsCompleted)
             {
                 return;
             }
@@ -228,12 +228,13 @@ namespace MotionStudio.OscilloScope
             {
                 sampleTask = Task.Factory.StartNew(() =>
                 {
-                    // The named mutex is created and owned for the whole run. It is released only
-                    // on a normal exit; the early return on cancellation skips the release.
-                    using (Mutex mutex = new Mutex(true, MutexName))
+                    // The run waits until no other holder has the named mutex, owns it for the
+                    // whole run and releases it however the run ends.
+                    using (Mutex mutex = new Mutex(false, MutexName))
                     {
                         try
                         {
+                            mutex.WaitOne();
                             do
                             {
                                 if (cancellationToken.IsCancellationRequested)
@@ -246,12 +247,14 @@ namespace MotionStudio.OscilloScope
                                 func.SetSampleOperation(ScopeCmd.Sample);   //started
                                 SingelSample(analogChannels, digitalChannels, sample, trigger, scopeHost, progress, cancellationToken);
                             } while (sample.Continuous && sample.IsContinuousEnable);
-
-                            mutex.ReleaseMutex();
                         }
                         catch (Exception e)
                         {
                             scopeHost.ShowWarning(e.Message);
+                        }
+                        finally
+                        {
+                            mutex.ReleaseMutex();
                         }
                     }
                 }, cancellationToken, TaskCreationOptions.LongRunning, TaskScheduler.Current).ContinueWith(t =>
@@ -285,12 +288,12 @@ namespace MotionStudio.OscilloScope
 
                 sampleTask = Task.Factory.StartNew(() =>
                 {
-                    using (Mutex mutex = new Mutex(true, MutexName))
+                    using (Mutex mutex = new Mutex(false, MutexName))
                     {
                         try
                         {
+                            mutex.WaitOne();
                             HighPercisionScopeMutilSample(analogChannels, digitalChannels, sample, scopeHost, cancellationToken);
-                            mutex.ReleaseMutex();
                         }
                         catch (BufferIsFullException e)
                         {
@@ -299,9 +302,11 @@ namespace MotionStudio.OscilloScope
                         catch(Exception ex)
                         {
                             System.Diagnostics.Trace.TraceError(ex.ToString());
+                            scopeHost.ShowWarning(ex.Message);
                         }
                         finally
                         {
+                            mutex.ReleaseMutex();
                             func.SetSampleOperation(ScopeCmd.Stop);
                         }
                     }
@@ -778,8 +783,7 @@ namespace MotionStudio.OscilloScope
 
                 System.Diagnostics.Trace.TraceInformation("Reg Count:{0}", dataRegCount);
 
-                // A count of 0xFFFF means the driver buffer has overflowed. The resulting
-                // exception is the only one shown to the user; other exceptions are only traced.
+                // A count of 0xFFFF means the driver buffer has overflowed.
                 if (dataRegCount == 0xFFFF)
                 {   //读取失败
                     System.Diagnostics.Trace.TraceError("Buffer is full : {0}.", dataRegCount);

@@ -67,9 +67,10 @@ namespace MotionStudio.OscilloScope
         /// <returns></returns>
         public static IntPtr OpenOfflineFrame(IntPtr parent, string path, string connect, string languagePostfix, IntPtr proc)
         {
+            Window window = null;
             try
             {
-                var window = new Window();
+                window = new Window();
                 var helper = new WindowInteropHelper(window);
 
                 helper.Owner = parent;
@@ -102,6 +103,7 @@ namespace MotionStudio.OscilloScope
             }
             catch (Exception)
             {
+                window?.Close();
                 Win32MessageBox.Show(parent, StringResource.OpenFileFail, StringResource.Tips, MessageBoxButton.OK, MessageBoxImage.Warning, StringResource.LangId);
             }
 
@@ -113,11 +115,13 @@ namespace MotionStudio.OscilloScope
             using (var archive = new OpzArchive(path, false))
             {
                 var temp1 = System.IO.Path.GetTempFileName();
-                // The extension is changed only on the path string. The empty file created by
-                // GetTempFileName keeps its original name.
+                // Only the unique name is kept: the empty file that GetTempFileName creates is
+                // removed, and the entry is written under that name with its own extension.
+                File.Delete(temp1);
                 temp1 = System.IO.Path.ChangeExtension(temp1, "lscsf");
 
                 var temp2 = System.IO.Path.GetTempFileName();
+                File.Delete(temp2);
                 temp2 = System.IO.Path.ChangeExtension(temp2, "lsr");
 
                 // The "osc" entry becomes the scope file and the "par" entry becomes the parameter

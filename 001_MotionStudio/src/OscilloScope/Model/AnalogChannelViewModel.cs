@@ -485,8 +485,8 @@ namespace MotionStudio.OscilloScope.Model
         }
 
         /// <summary>
-        /// This resends the whole channel setup with the new width. It is skipped under the same
-        /// conditions as a function change.
+        /// This resends the whole channel setup with the current width and axis. It is skipped
+        /// under the same conditions as a function change.
         /// </summary>
         private void OnIs32BitChanged()
         {
@@ -570,12 +570,15 @@ namespace MotionStudio.OscilloScope.Model
                 return;
             }
 
+            AnalogChannelFunction function = SelectedChannelFunction;
             RefreshChannelFunctions();
 
-
-
-
-
+            // An axis of the same group keeps the selected function, whose setter then does not
+            // send the channel, so it is sent here for the new axis.
+            if (object.Equals(function, SelectedChannelFunction))
+            {
+                OnIs32BitChanged();
+            }
         }
 
         private void OnColorChanged()

@@ -195,6 +195,9 @@ namespace MotionStudio.OscilloScope.Model
             }
 
             AxisChanged?.Invoke(this, Axises[SelectedAxisIndex]);
+
+            // The function stays, so the channel is sent again here for the new axis.
+            OnSelectedChannelFunctionChanged();
         }
 
         /// <summary>
