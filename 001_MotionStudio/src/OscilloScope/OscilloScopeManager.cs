@@ -75,19 +75,19 @@ namespace MotionStudio.OscilloScope
 
                 helper.Owner = parent;
 
-                var oscilloScopeHost1 = new OscilloScopeHost(new MockFunction());
+                var oscilloScopeHost = new OscilloScopeHost(new MockFunction());
 
                 window.Title = Path.GetFileName(path);
-                window.Content = oscilloScopeHost1;
+                window.Content = oscilloScopeHost;
                 window.Show();
 
-                oscilloScopeHost1.ParentWindow = helper.Handle;
-                oscilloScopeHost1.InitializeLanguage();
+                oscilloScopeHost.ParentWindow = helper.Handle;
+                oscilloScopeHost.InitializeLanguage();
 
                 // The connection string and language postfix must be set before the database
                 // adapter loads the file.
-                oscilloScopeHost1.ConnectString = connect;
-                oscilloScopeHost1.MutilLangDbPostfix = languagePostfix;
+                oscilloScopeHost.ConnectString = connect;
+                oscilloScopeHost.MutilLangDbPostfix = languagePostfix;
 
                 // The adapter is chosen by the file extension without its dot, for example
                 // "lscsf".
@@ -96,8 +96,7 @@ namespace MotionStudio.OscilloScope
                 adapter.ConnectString = connect;
                 adapter.LanguagePostfix = languagePostfix;
 
-                var localDb = adapter.Load();
-                oscilloScopeHost1.DbModel = localDb;
+                oscilloScopeHost.DbModel = adapter.Load();
 
                 return helper.Handle;
             }
@@ -114,24 +113,24 @@ namespace MotionStudio.OscilloScope
         {
             using (var archive = new OpzArchive(path, false))
             {
-                var temp1 = System.IO.Path.GetTempFileName();
+                var scopeFile = System.IO.Path.GetTempFileName();
                 // Only the unique name is kept: the empty file that GetTempFileName creates is
                 // removed, and the entry is written under that name with its own extension.
-                File.Delete(temp1);
-                temp1 = System.IO.Path.ChangeExtension(temp1, "lscsf");
+                File.Delete(scopeFile);
+                scopeFile = System.IO.Path.ChangeExtension(scopeFile, "lscsf");
 
-                var temp2 = System.IO.Path.GetTempFileName();
-                File.Delete(temp2);
-                temp2 = System.IO.Path.ChangeExtension(temp2, "lsr");
+                var paramFile = System.IO.Path.GetTempFileName();
+                File.Delete(paramFile);
+                paramFile = System.IO.Path.ChangeExtension(paramFile, "lsr");
 
                 // The "osc" entry becomes the scope file and the "par" entry becomes the parameter
                 // file. Both are written to temp paths that the caller receives.
-                archive.Extract(temp1, "osc");
-                archive.Extract(temp2, "par");
+                archive.Extract(scopeFile, "osc");
+                archive.Extract(paramFile, "par");
 
 
-                scopePath = temp1;
-                paramPath = temp2;
+                scopePath = scopeFile;
+                paramPath = paramFile;
             }
         }
 
