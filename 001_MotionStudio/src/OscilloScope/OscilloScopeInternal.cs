@@ -140,25 +140,25 @@ namespace MotionStudio.OscilloScope
 
             SetSampleInterval(sample.SelectedSampleRating);
 
-            byte triggerSource, extend01;
+            byte sourceType, source;
             // Trigger source values of 512 and above are sent as source type 1, offset by 512.
             // Lower channel values are sent as type 2.
             if (trigger.SelectedTriggerSource0.Value < TriggerViewModel.ChannelTriggerSource.Value)
             {
-                triggerSource = (byte)0;
-                extend01 = (byte)trigger.SelectedTriggerSource1.Value;
+                sourceType = 0;
+                source = (byte)trigger.SelectedTriggerSource1.Value;
             }
             else if(trigger.SelectedTriggerSource1.Value < 512)
             {
-                triggerSource = (byte)2;
-                extend01 = (byte)trigger.SelectedTriggerSource1.Value;
+                sourceType = 2;
+                source = (byte)trigger.SelectedTriggerSource1.Value;
             }
             else
             {
-                triggerSource = (byte)1;
-                extend01 = (byte)(trigger.SelectedTriggerSource1.Value-512);
+                sourceType = 1;
+                source = (byte)(trigger.SelectedTriggerSource1.Value-512);
             }
-            func.SetTriggerSource(extend01, triggerSource, trigger.SelectedTriggerMode.Value, trigger.SelectedTriggerSource0.Value - 1);
+            func.SetTriggerSource(source, sourceType, trigger.SelectedTriggerMode.Value, trigger.SelectedTriggerSource0.Value - 1);
             func.SetTriggerThreshold(trigger.TriggerThreshold);
             if (driverInfo.SupportPositionTrigger)
             {
@@ -197,26 +197,24 @@ namespace MotionStudio.OscilloScope
 
             SetSampleInterval(sample.SelectedSampleRating);
 
-            byte triggerSource, extend01;
-            triggerSource = (byte)0;
-            extend01 = (byte)0;
+            byte sourceType, source;
             if (trigger.SelectedTriggerSource0.Value < TriggerViewModel.ChannelTriggerSource.Value)
             {
-                triggerSource = (byte)0;
-                extend01 = (byte)trigger.SelectedTriggerSource1.Value;
+                sourceType = 0;
+                source = (byte)trigger.SelectedTriggerSource1.Value;
             }
             else if (trigger.SelectedTriggerSource1.Value < 512)
             {
-                triggerSource = (byte)2;
-                extend01 = (byte)trigger.SelectedTriggerSource1.Value;
+                sourceType = 2;
+                source = (byte)trigger.SelectedTriggerSource1.Value;
             }
             else
             {
-                triggerSource = (byte)1;
-                extend01 = (byte)(trigger.SelectedTriggerSource1.Value - 512);
+                sourceType = 1;
+                source = (byte)(trigger.SelectedTriggerSource1.Value - 512);
             }
 
-            func.SetTriggerSource(extend01, triggerSource, trigger.SelectedTriggerMode.Value, trigger.SelectedTriggerSource0.Value - 1);
+            func.SetTriggerSource(source, sourceType, trigger.SelectedTriggerMode.Value, trigger.SelectedTriggerSource0.Value - 1);
             func.SetTriggerThreshold(trigger.TriggerThreshold);
 
             if (driverInfo.SupportPositionTrigger)
@@ -564,10 +562,10 @@ namespace MotionStudio.OscilloScope
             // Each analog channel is given 4 bytes here, whether or not it is 32-bit or enabled.
             int countOfAnalogBytes = countOfAnalogChannels * 2 * 2;       //sizeof(int)*countOfChannels;
 
-            var analogChannelUpBits = new bool[countOfAnalogChannels];
+            var analogChannelIs32Bit = new bool[countOfAnalogChannels];
             for (int i = 0; i < countOfAnalogChannels; i++)
             {
-                analogChannelUpBits[i] = analogChannels[i].Is32Bit;
+                analogChannelIs32Bit[i] = analogChannels[i].Is32Bit;
             }
 
             if (countOfAnalogBytes == 0 || countOfAnalogChannels == 0)
@@ -609,7 +607,7 @@ namespace MotionStudio.OscilloScope
                 int value;
                 for (int i = 0; i < countOfAnalogChannels; i++)
                 {
-                    if (analogChannelUpBits[i])
+                    if (analogChannelIs32Bit[i])
                     {
                         value = seg.Array[seg.Offset + 0] << 24 |
                             seg.Array[seg.Offset + 1] << 16 |
@@ -729,23 +727,20 @@ namespace MotionStudio.OscilloScope
             int totalChannels = supportAnalogChannelCount + supportDigitalChannelCount;
 
             //一大帧含有的寄存器个数
-            int countOfGiantFrameBytes = m_iRegLengthPerGiantFrame;
+            int countOfGiantFrameRegs = m_iRegLengthPerGiantFrame;
 
-            //一大帧含有的点数
-            int eachGiantFramePointCount = m_iPointCountPerGiantFrame;
-
-            int eachRegBytes = countOfGiantFrameBytes * 2;
+            int eachGiantFrameBytes = countOfGiantFrameRegs * 2;
 
             // m_iScopeFrameTotal is always equal to m_iPointCountPerGiantFrame.
             m_iScopeFrameTotal = m_iRegLengthPerGiantFrame / m_iRegLengthPerPoint;
 
             var channelFunctionArray = new int[totalChannels];
-            var analogChannelUpBits = new bool[supportAnalogChannelCount];
+            var analogChannelIs32Bit = new bool[supportAnalogChannelCount];
 
             for (int i = 0; i < supportAnalogChannelCount; i++)
             {
                 channelFunctionArray[i] = analogChannels[i].SelectedChannelFunction.Number;
-                analogChannelUpBits[i] = analogChannels[i].Is32Bit;
+                analogChannelIs32Bit[i] = analogChannels[i].Is32Bit;
             }
 
             for (int i = supportAnalogChannelCount; i < totalChannels; i++)
@@ -754,7 +749,7 @@ namespace MotionStudio.OscilloScope
             }
 
             int afterWaitTimes = 0;
-            var buffer = new byte[eachRegBytes];
+            var buffer = new byte[eachGiantFrameBytes];
             int dataRegCount;
 
             int readInterval = (int)sample.SelectedSampleRating;
@@ -797,7 +792,7 @@ namespace MotionStudio.OscilloScope
 
                 // The loop reads only when at least one whole giant frame is ready, so a point
                 // never spans two reads.
-                if (dataRegCount < countOfGiantFrameBytes)
+                if (dataRegCount < countOfGiantFrameRegs)
                 {
                     Thread.Sleep(readInterval);
                     continue;
@@ -808,14 +803,14 @@ namespace MotionStudio.OscilloScope
                     afterWaitTimes = 0;
                     Thread.Sleep(1);
 
-                    int readRegCount = ReadValidateData(m_uReadRegTotal, countOfGiantFrameBytes, buffer);
+                    int readRegCount = ReadValidateData(m_uReadRegTotal, countOfGiantFrameRegs, buffer);
                     System.Diagnostics.Trace.TraceInformation("Reg Index:{0}", m_uReadRegTotal);
                     System.Diagnostics.Trace.TraceInformation("Reg Count Return :{0}", readRegCount);
                     ArraySegment<byte> recvSegment = new ArraySegment<byte>(buffer);
 
                     // A short read leaves m_uReadRegTotal unchanged, so the same frame index is
                     // requested again on the next pass.
-                    if (countOfGiantFrameBytes != readRegCount)
+                    if (countOfGiantFrameRegs != readRegCount)
                     {
                         break;
                     }
@@ -833,7 +828,7 @@ namespace MotionStudio.OscilloScope
                                 continue;
                             }
 
-                            if (analogChannelUpBits[m])
+                            if (analogChannelIs32Bit[m])
                             {
                                 value = recvSegment.Array[recvSegment.Offset + 0] << 24 |
                                     recvSegment.Array[recvSegment.Offset + 1] << 16 |
@@ -870,7 +865,7 @@ namespace MotionStudio.OscilloScope
 
                     // The index advances by registers, not points, and only after a full frame has
                     // been decoded. This keeps reads in order from oldest to newest without gaps.
-                    m_uReadRegTotal += (uint)countOfGiantFrameBytes;
+                    m_uReadRegTotal += (uint)countOfGiantFrameRegs;
                 }
             }
 
