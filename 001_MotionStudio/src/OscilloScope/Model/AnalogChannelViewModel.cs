@@ -90,22 +90,21 @@ namespace MotionStudio.OscilloScope.Model
 
 
         /// <summary>
-        /// Is32Bit is stored in isDouble. It selects 32-bit rather than 16-bit sampling for this
-        /// channel.
+        /// Selects 32-bit rather than 16-bit sampling for this channel.
         /// </summary>
         public bool Is32Bit
         {
-            get { return isDouble; }
+            get { return is32Bit; }
             set
             {
-                if (isDouble == value) { return; }
+                if (is32Bit == value) { return; }
 
-                isDouble = value;
+                is32Bit = value;
                 OnIs32BitChanged();
             }
         }
 
-        private bool isDouble;
+        private bool is32Bit;
 
 
 
@@ -618,7 +617,7 @@ namespace MotionStudio.OscilloScope.Model
                 originSelectedFunction = SelectedChannelFunction;
                 string analogChannelName = string.Format("{0}{1}", StringResource.AnalogChannelText, Index);
                 // The placeholder uses function number 0 and a name built from the channel index.
-                SelectedChannelFunction = new AnalogChannelFunction((ushort)0, analogChannelName, analogChannelName, FunctionType.Standard, 0);
+                SelectedChannelFunction = new AnalogChannelFunction(0, analogChannelName, analogChannelName, FunctionType.Standard, 0);
             }
             else
             {

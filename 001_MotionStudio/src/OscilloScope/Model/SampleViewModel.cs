@@ -17,17 +17,17 @@ namespace MotionStudio.OscilloScope.Model
         }
 
         /// <summary>
-        /// singleSimpleRating scales the single-frame interval list. The continuous multi-frame
+        /// singleSampleRating scales the single-frame interval list. The continuous multi-frame
         /// mode is offered only when supportContinueSample is true.
         /// </summary>
-        public SampleViewModel(MainViewModel parent, bool supportContinueSample, double singleSimpleRating)
+        public SampleViewModel(MainViewModel parent, bool supportContinueSample, double singleSampleRating)
         {
             if (parent == null)
             {
                 throw new ArgumentNullException("parent");
             }
             this.parent = parent;
-            this.singleSimpleRating = singleSimpleRating;
+            this.singleSampleRating = singleSampleRating;
             SampleRatings = new ObservableCollection<double>();
             SampleModes = new ObservableCollection<SampleMode>
             {
@@ -43,11 +43,11 @@ namespace MotionStudio.OscilloScope.Model
             SelectedSampleMode = SampleMode.SingleFrameWithHighPrecision;
             parent.TriggerSetupVisiable = true;
             // i / 9 is integer division, so the power is 1 for i = 0..8 and 10 for i = 9..17. This
-            // gives (1..9) and (10..90) times singleSimpleRating / 1000. For example, with 1000
+            // gives (1..9) and (10..90) times singleSampleRating / 1000. For example, with 1000
             // the list is 1..9, 10, 20, ..., 90.
             for (var i = 0; i < 18; i++)
             {
-                SampleRatings.Add(Math.Pow(10.0f, i / 9) * ((i % 9) + 1) * singleSimpleRating / 1000);
+                SampleRatings.Add(Math.Pow(10.0f, i / 9) * ((i % 9) + 1) * singleSampleRating / 1000);
             }
             IsContinuousEnable = true;
             SampleModeText = StringResource.SampleModeText;
@@ -268,9 +268,9 @@ namespace MotionStudio.OscilloScope.Model
                     SampleRatings.Clear();
                     for (int i = 0; i < 18; i++)
                     {
-                        SampleRatings.Add(Math.Pow(10.0f, i / 9) * ((i % 9) + 1) * singleSimpleRating / 1000);
+                        SampleRatings.Add(Math.Pow(10.0f, i / 9) * ((i % 9) + 1) * singleSampleRating / 1000);
                     }
-                    // Index 7 is the eighth entry: 8 * singleSimpleRating / 1000.
+                    // Index 7 is the eighth entry: 8 * singleSampleRating / 1000.
                     SelectedSampleRating = SampleRatings[7];
                     parent.TriggerSetupVisiable = true;
                     break;
@@ -340,7 +340,7 @@ namespace MotionStudio.OscilloScope.Model
 
         private readonly MainViewModel parent;
 
-        private readonly double singleSimpleRating;
+        private readonly double singleSampleRating;
 
         private ObservableCollection<double> sampleRatings;
 
