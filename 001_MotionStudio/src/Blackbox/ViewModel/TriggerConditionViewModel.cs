@@ -25,9 +25,6 @@ namespace MotionStudio.Blackbox.ViewModel
             this.Source = source;
             this.Level = level;
             this.Edge = edge;
-            // Overwritten immediately by the next line, so the final value is always the visiable
-            // argument.
-            this.Visiable = true;
             this.Visiable = visiable;
             this.SourceRemark = sourceRemark;
             this.EdgeRemark = edgeRemark;

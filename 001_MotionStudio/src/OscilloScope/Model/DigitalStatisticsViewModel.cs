@@ -91,12 +91,9 @@ namespace MotionStudio.OscilloScope.Model
         }
         [field:NonSerialized]
         public event PropertyChangedEventHandler PropertyChanged;
-        [System.Diagnostics.DebuggerNonUserCode]
-        [System.CodeDom.Compiler.GeneratedCode("PropertyChanged.Fody", "3.4.0.0")]
         protected void OnPropertyChanged(PropertyChangedEventArgs eventArgs)
         {
-            var propertyChanged = PropertyChanged;
-            propertyChanged?.Invoke(this, eventArgs);
+            PropertyChanged?.Invoke(this, eventArgs);
         }
     }
 }
