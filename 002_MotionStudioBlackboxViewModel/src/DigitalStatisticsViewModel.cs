@@ -82,8 +82,6 @@ namespace MotionStudio.Blackbox.ViewModel
 		[field: NonSerialized]
 		public event System.ComponentModel.PropertyChangedEventHandler PropertyChanged;
 
-		[System.CodeDom.Compiler.GeneratedCode("PropertyChanged.Fody", "3.4.0.0")]
-		[System.Diagnostics.DebuggerNonUserCode]
 		protected void OnPropertyChanged(System.ComponentModel.PropertyChangedEventArgs eventArgs)
 		{
 			System.ComponentModel.PropertyChangedEventHandler propertyChanged = PropertyChanged;

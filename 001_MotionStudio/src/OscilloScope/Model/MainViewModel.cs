@@ -1606,8 +1606,8 @@ namespace MotionStudio.OscilloScope.Model
 
         public void UpdateCustomTimeRange(double value)
         {
-            const string fMessageFormat1 = "{0:F2}ms";
-            const string fMessageFormat2 = "{0:F2}s";
+            const string millisecondsFormat = "{0:F2}ms";
+            const string secondsFormat = "{0:F2}s";
             // update custom viewmodel
             this.CustomTimeRange.Value = value;
             // Same units rule as GetStringWithUnit. For example, 300 points at a rating of 5 gives
@@ -1616,11 +1616,11 @@ namespace MotionStudio.OscilloScope.Model
             double scale = value * this.SampleModel.SelectedSampleRating;
             if (scale < 1000)
             {
-                this.CustomTimeRange.Name = string.Format(fMessageFormat1, scale);
+                this.CustomTimeRange.Name = string.Format(millisecondsFormat, scale);
             }
             else
             {
-                this.CustomTimeRange.Name = string.Format(fMessageFormat2, scale / 1000.0d);
+                this.CustomTimeRange.Name = string.Format(secondsFormat, scale / 1000.0d);
             }
         }
 
@@ -1876,17 +1876,17 @@ namespace MotionStudio.OscilloScope.Model
 
         private string GetStringWithUnit(double rangePoint, double sampleRating)
         {
-            const string fMessageFormat1 = "{0:F2}ms";
-            const string fMessageFormat2 = "{0:F2}s";
+            const string millisecondsFormat = "{0:F2}ms";
+            const string secondsFormat = "{0:F2}s";
 
             double scale = rangePoint * sampleRating;
             if (scale < 1000)
             {
-                return string.Format(fMessageFormat1, scale);
+                return string.Format(millisecondsFormat, scale);
             }
             else
             {
-                return string.Format(fMessageFormat2, scale / 1000.0d);
+                return string.Format(secondsFormat, scale / 1000.0d);
             }
         }
 
