@@ -181,46 +181,11 @@ namespace MotionStudio.OscilloScope
                 return;
             }
 
-            foreach (var item in analogChannels)
-            {
-                SetChannel(item);
-            }
-
-            foreach (var item in digitalChannels)
-            {
-                SetChannel(item);
-            }
+            DownloadSampleConfig(analogChannels, digitalChannels, trigger, sample);
 
             // This is cleared here and then set again by SingelSample or InitPackageLength, based
             // on the digital functions that are actually selected.
             _enableDigitalChannel = false;
-
-            SetSampleInterval(sample.SelectedSampleRating);
-
-            byte sourceType, source;
-            if (trigger.SelectedTriggerSource0.Value < TriggerViewModel.ChannelTriggerSource.Value)
-            {
-                sourceType = 0;
-                source = (byte)trigger.SelectedTriggerSource1.Value;
-            }
-            else if (trigger.SelectedTriggerSource1.Value < 512)
-            {
-                sourceType = 2;
-                source = (byte)trigger.SelectedTriggerSource1.Value;
-            }
-            else
-            {
-                sourceType = 1;
-                source = (byte)(trigger.SelectedTriggerSource1.Value - 512);
-            }
-
-            func.SetTriggerSource(source, sourceType, trigger.SelectedTriggerMode.Value, trigger.SelectedTriggerSource0.Value - 1);
-            func.SetTriggerThreshold(trigger.TriggerThreshold);
-
-            if (driverInfo.SupportPositionTrigger)
-            {
-                func.SetTriggerPosition(trigger.Position);
-            }
 
             if (sample.SelectedSampleMode == SampleMode.SingleFrameWithHighPrecision)
             {
