@@ -1606,22 +1606,11 @@ namespace MotionStudio.OscilloScope.Model
 
         public void UpdateCustomTimeRange(double value)
         {
-            const string millisecondsFormat = "{0:F2}ms";
-            const string secondsFormat = "{0:F2}s";
             // update custom viewmodel
             this.CustomTimeRange.Value = value;
-            // Same units rule as GetStringWithUnit. For example, 300 points at a rating of 5 gives
-            // 1500, which shows as "1.50s". Only the label and value change here, and the chart is
-            // not redrawn.
-            double scale = value * this.SampleModel.SelectedSampleRating;
-            if (scale < 1000)
-            {
-                this.CustomTimeRange.Name = string.Format(millisecondsFormat, scale);
-            }
-            else
-            {
-                this.CustomTimeRange.Name = string.Format(secondsFormat, scale / 1000.0d);
-            }
+            // For example, 300 points at a rating of 5 gives 1500, which shows as "1.50s". Only the
+            // label and value change here, and the chart is not redrawn.
+            this.CustomTimeRange.Name = this.GetStringWithUnit(value, this.SampleModel.SelectedSampleRating);
         }
 
         public void EnableUpdateTimeRange(bool value)
